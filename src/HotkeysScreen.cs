@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using MelsaNex.ModCore;
 using MelsaNex.UiKit;
 using MelsaNex.UiKit.Native;
@@ -44,10 +45,10 @@ internal static class HotkeysScreen
         if (_block == null)
             return;
         string? current = null;
-        foreach (var h in ModCore.ModCore.Hotkeys.All)
+        // Grouped by mod, mods in the order they first appear, so that each mod gets one header.
+        foreach (var h in ModCore.ModCore.Hotkeys.All.GroupBy(k => k.ModId).SelectMany(g => g))
         {
-            // A header is written whenever the mod differs from the previous hotkey's. One mod's
-            // hotkeys share a header only if they are adjacent in the list.
+            // A header is written whenever the mod differs from the previous hotkey's.
             if (h.ModId != current)
             {
                 current = h.ModId;
