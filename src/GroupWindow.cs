@@ -159,7 +159,7 @@ internal static class GroupWindow
                 {
                     if (value != null)
                     {
-                        value.Value = i.Live.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                        value.Value = i.Live.ToString(CultureInfo.InvariantCulture);
                         value.Color(i.Live == i.Default ? Normal : Changed);
                     }
                     dec?.Interactable(i.Editable);
