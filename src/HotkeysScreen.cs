@@ -54,13 +54,12 @@ internal static class HotkeysScreen
                 current = h.ModId;
                 _block.AddHeader(h.ModName);
             }
-            var hotkey = h;
             // Declared first so the click handler can reach its own row.
             SettingsRowHandle? row = null;
             row = _block.AddKey(h.Title, Caption(h), () =>
             {
                 row?.SetText("...");
-                hotkey.Capture(_ => row?.SetText(Caption(hotkey)));
+                h.Capture(_ => row?.SetText(Caption(h)));
             });
             if (row != null)
                 Rows[h] = row;
